@@ -9,7 +9,7 @@ using Kactus.AppServerBridge.ServiceReference;
 
 namespace KNmDmovsWCF
 {
-    [ServiceBehavior(InstanceContextMode = InstanceContextMode.PerSession, ConcurrencyMode = ConcurrencyMode.Single)]
+    [ServiceBehavior(InstanceContextMode = InstanceContextMode.PerSession)]
     public class KNmDmovsService : IAppServerWcf
     {
         static readonly Dictionary<string, object> paquetes = new Dictionary<string, object>();
