@@ -30,11 +30,11 @@ namespace Kactus.AppServerBridge.Tests
             return cliente.ProgramLogin(new object[] { usuario }, out datos, out error);
         }
 
-        void Ingresar(string usuario = "admin")
+        void Ingresar()
         {
             object datos;
             string error;
-            Assert.Equal(0, Ingresar(usuario, out datos, out error));
+            Assert.Equal(0, Ingresar("admin", out datos, out error));
         }
 
         void Reabrir()
