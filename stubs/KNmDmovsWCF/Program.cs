@@ -13,7 +13,7 @@ namespace KNmDmovsWCF
         public static ServiceHost Abrir(int puerto, string nombre)
         {
             ServiceHost host = new ServiceHost(typeof(KNmDmovsService));
-            host.AddServiceEndpoint(typeof(IAppServerWcf), new NetTcpBinding(SecurityMode.None),
+            host.AddServiceEndpoint(typeof(IAppServerWcf), new NetTcpBinding(SecurityMode.Transport),
                 "net.tcp://localhost:" + puerto + "/" + nombre);
             host.Description.Behaviors.Find<ServiceDebugBehavior>().IncludeExceptionDetailInFaults = true;
             host.Open();

@@ -52,6 +52,8 @@ namespace Kactus.AppServerBridge.Tests
             Assert.Equal("admin", ((object[])datos)[0]);
             Assert.Equal(1, Ingresar("", out datos, out error));
             Assert.Equal("Usuario requerido", error);
+            host.Close();
+            Assert.Equal(1, Ingresar("admin", out datos, out error));
         }
 
         [Fact]

@@ -308,14 +308,14 @@ InicializaServer();
             {
                 p_data_out = 0;
                 p_txtError = comex.Message;
-                int result = 0;
+                int result = 1;
                  return result;
             }
                  catch (System.TimeoutException tex)
             {
                 p_data_out = 0;
                 p_txtError = tex.Message;
-                int result = 0;
+                int result = 1;
                 return result;
             }
             catch (Exception ex)
