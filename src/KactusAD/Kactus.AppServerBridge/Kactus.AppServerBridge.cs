@@ -154,8 +154,7 @@ InicializaServer();
         }
          try
             {
-                object resultado = (com.AS_DataRequest(ProviderName, pData));
-                return resultado;
+                return (com.AS_DataRequest(ProviderName, pData));
             }
          catch (System.ServiceModel.FaultException fex)
             {
@@ -228,7 +227,7 @@ InicializaServer();
         {
         try
             {
-                return (object)com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
+                return com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
             }
                 catch (System.ServiceModel.FaultException fex)
             {
@@ -237,7 +236,7 @@ InicializaServer();
                 catch (System.ServiceModel.CommunicationException)
             {
 InicializaServer();
-                return (object)com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
+                return com.AS_RowRequest(ProviderName, Row, RequestType, ref OwnerData);
             }
                 catch (System.TimeoutException tex)
             {
@@ -308,15 +307,13 @@ InicializaServer();
             {
                 p_data_out = 0;
                 p_txtError = comex.Message;
-                int result = 1;
-                 return result;
+                 return 1;
             }
                  catch (System.TimeoutException tex)
             {
                 p_data_out = 0;
                 p_txtError = tex.Message;
-                int result = 1;
-                return result;
+                return 1;
             }
             catch (Exception ex)
             {
@@ -454,8 +451,7 @@ InicializaServer();
             try
             {
                 object[] _pDataIN = (object[])pDataIN;
-            int toReturn = com.GenerarRMT(_pDataIN);
-            return toReturn;
+            return com.GenerarRMT(_pDataIN);
             }
                  catch (System.ServiceModel.FaultException fex)
             {
